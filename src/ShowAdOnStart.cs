@@ -1,0 +1,9 @@
+using UnityEngine;
+using GhostBuster.Model;
+
+/// <summary>
+/// Has no members, so attaching it adds no behaviour.
+/// </summary>
+public class ShowAdOnStart : MonoBehaviour {
+
+}
