@@ -5,7 +5,6 @@ using System;
 using Facebook.Unity;
 using UnityEngine.UI;
 using GhostBuster;
-using GhostBuster.Util;
 using NativeAlert;
 
 public class RequestState

@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GhostBuster.Util.Data;
 using UnityEngine.UI;
 using System.Linq;
 using Vuforia;
 using GhostBuster;
-using GhostBuster.Scenes.Menu;
 
 public class GameManager : SceneBase {
 	
@@ -204,6 +202,7 @@ public class GameManager : SceneBase {
 		yield return new WaitForSeconds(0.5f);
 		ghosts = new List<Ghost>();
 		dots = new List<GameObject>();
+		Pathfinder.tGameObject = Camera.main.gameObject;
 		AddGhosts (Model.CurrentMission.CurrentLevel.Ghosts, Vector3.zero);
 		Model.Health = 100f;
 		hudManager.UpdateHealth(Model.Health);

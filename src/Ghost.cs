@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using GhostBuster;
-using GhostBuster.Model;
-using GhostBuster.Controller;
+using static GhostBuster.Model;
 
 /// <summary>
 /// The parent transform is what moves along the path and turns to face the camera.

@@ -71,7 +71,7 @@ public class GlobalGameObject : MonoBehaviour
         
         while (true) {
             yield return new WaitForSeconds(1);
-            // Online needs both a network interface and a good result from the last HEAD probe;
+            // Online needs both a network interface and a good result from the last GET probe;
             // the state is re-published every second.
             Model.SetOnline(Application.internetReachability != NetworkReachability.NotReachable && online);
         }
@@ -86,7 +86,7 @@ public class GlobalGameObject : MonoBehaviour
             yield return new WaitForSeconds(5);
             
             WebRequest request = WebRequest.Create(resource);
-            request.Method = "HEAD";
+            request.Method = "GET";
             
             StartCoroutine(webAsync.GetResponse(request));
             

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GhostBuster.Model;
+using static GhostBuster.Model;
 
 public class SettingsScript : MonoBehaviour {
 	public Text VersionText;

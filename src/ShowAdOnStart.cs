@@ -1,5 +1,5 @@
 using UnityEngine;
-using GhostBuster.Model;
+using static GhostBuster.Model;
 
 /// <summary>
 /// Has no members, so attaching it adds no behaviour.

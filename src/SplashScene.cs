@@ -1,10 +1,5 @@
 using System.Collections;
-using GLib;
 using UnityEngine;
-using Grawlix;
-using Grawlix.AR;
-using GhostBuster.Models;
-using GhostBuster.AR;
 using Vuforia;
 
 public class SplashScene : GhostBuster.SceneBase

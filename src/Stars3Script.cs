@@ -1,5 +1,5 @@
 using UnityEngine;
-using GhostBuster.Model;
+using static GhostBuster.Model;
 
 public class Stars3Script : MonoBehaviour {
 	public StarScript[] stars;

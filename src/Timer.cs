@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using GhostBuster.Model;
+using static GhostBuster.Model;
 
 /// <summary>
 /// Countdown kept in static state; the instance only supplies the label and drives the per-frame
