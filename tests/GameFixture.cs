@@ -23,6 +23,11 @@ public class GameFixture
         Program.Boot();
     }
 
+    public static string Scene
+    {
+        get { return SceneManager.GetActiveScene().name; }
+    }
+
     // Runs player commands, one a line.
     public void Do(params string[] lines)
     {
@@ -35,7 +40,7 @@ public class GameFixture
     public void Open(string scene)
     {
         Preloader.Load(scene);
-        Until(() => SceneManager.GetActiveScene().name == scene && !Preloader.Loading && GameObject.Find("Preloader") == null);
+        Until(() => Scene == scene && !Preloader.Loading && GameObject.Find("Preloader") == null);
     }
 
     public void Until(Func<bool> done, float seconds = 20)

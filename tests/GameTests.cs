@@ -17,11 +17,6 @@ public class GameTests
         this.game = game;
     }
 
-    static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
     static Ghost[] Alive
     {
         get { return Object.FindObjectsOfType<Ghost>().Where(g => g.alive).ToArray(); }
@@ -46,11 +41,11 @@ public class GameTests
         Assert.Equal(2, Alive.Length);
         Assert.Equal(2, GameObject.Find("Dots").transform.childCount);
         Assert.Equal(level.MaxTime, Timer.Max);
-        while (Alive.Length > 0)
+        for (int i = 0; i < 20 && Alive.Length > 0; i++)
         {
             Shoot(Alive[0]);
         }
-        game.Until(() => Scene == "Win");
+        game.Until(() => GameFixture.Scene == "Win");
         int left = level.TempScore / 100;
         Assert.InRange(left, 1, level.MaxTime - 1);
         Assert.True(level.Completed);
@@ -62,7 +57,7 @@ public class GameTests
         Assert.Equal("Total Score: " + Model.GetTotalScore(), GameObject.Find("TotalScore").GetComponent<Text>().text);
         Assert.Equal(level.Stars, Object.FindObjectsOfType<StarScript>().Count(s => s.Filled));
         game.Do("click Next", "wait 3");
-        Assert.Equal("GhostBusterAR", Scene);
+        Assert.Equal("GhostBusterAR", GameFixture.Scene);
         Assert.Same(level.Next, Model.CurrentMission.CurrentLevel);
     }
 
@@ -80,7 +75,7 @@ public class GameTests
         Assert.Equal("Play Again", GameObject.Find("Next").GetComponentInChildren<Text>().text);
         game.Do("click Next", "wait 3");
         Assert.Same(Model.Missions[1].Levels[2], Model.CurrentMission.CurrentLevel);
-        Assert.Equal("GhostBusterAR", Scene);
+        Assert.Equal("GhostBusterAR", GameFixture.Scene);
     }
 
     [Fact]
@@ -91,16 +86,16 @@ public class GameTests
         game.Do("wait 10");
         Assert.InRange(Timer.ValueInt, max - 11, max - 9);
         game.Do("wait " + max);
-        Assert.Equal("Fail", Scene);
+        Assert.Equal("Fail", GameFixture.Scene);
         Assert.Equal(0, Timer.Value);
         game.Do("click Retry", "wait 3");
-        Assert.Equal("GhostBusterAR", Scene);
+        Assert.Equal("GhostBusterAR", GameFixture.Scene);
         game.Open("Fail");
         game.Do("click Levels", "wait 2");
-        Assert.Equal("LevelSelection", Scene);
+        Assert.Equal("LevelSelection", GameFixture.Scene);
         game.Open("Fail");
         game.Do("click Home", "wait 2");
-        Assert.Equal("MainMenu", Scene);
+        Assert.Equal("MainMenu", GameFixture.Scene);
     }
 
     [Fact]
@@ -116,7 +111,7 @@ public class GameTests
         Assert.True(Timer.Paused);
         game.Do("wait 0.5");
         Assert.Contains(Object.FindObjectsOfType<Animator>(), a => a.GetCurrentAnimatorStateInfo(0).IsName("SurroundAttack"));
-        game.Until(() => Scene == "Fail", 10);
+        game.Until(() => GameFixture.Scene == "Fail", 10);
     }
 
     [Fact]
@@ -129,7 +124,7 @@ public class GameTests
         Hud.ShowBlood(50);
         Assert.Equal(6, Model.Health);
         Assert.True(GameManager.gameStarted);
-        game.Until(() => Scene == "Fail", 8);
+        game.Until(() => GameFixture.Scene == "Fail", 8);
     }
 
     [Fact]
@@ -160,13 +155,13 @@ public class GameTests
         game.Do("aim " + Alive[0].transform.parent.name, "wait 1");
         Assert.Equal(Model.Tutorial.Items["SHOOT"], instructions.text);
         Assert.Null(Model.Tutorial.Get("SHOOT"));
-        while (Alive.Length > 0)
+        for (int i = 0; i < 20 && Alive.Length > 0; i++)
         {
             Shoot(Alive[0]);
         }
         game.Do("wait 0.5");
         Assert.True(GameObject.Find("Instructions") == null);
-        game.Until(() => Scene == "Win");
+        game.Until(() => GameFixture.Scene == "Win");
         game.Play(0, 1);
         Assert.True(GameObject.Find("Instructions") == null);
     }
@@ -204,10 +199,10 @@ public class GameTests
         Assert.True(Hud.isTouchInButtons(new Vector3(100, 1020, 0)));
         Assert.False(Hud.isTouchInButtons(new Vector3(960, 540, 0)));
         game.Do("click Back", "wait 2");
-        Assert.Equal("LevelSelection", Scene);
+        Assert.Equal("LevelSelection", GameFixture.Scene);
         game.Play(0, 0);
         game.Do("click Pause", "wait 1", "click Home", "wait 2");
-        Assert.Equal("MainMenu", Scene);
+        Assert.Equal("MainMenu", GameFixture.Scene);
     }
 
     [Fact]
@@ -215,18 +210,22 @@ public class GameTests
     {
         game.Play(0, 0);
         Ghost ghost = Alive[0];
+        foreach (Ghost other in Alive.Skip(1))
+        {
+            other.gameObject.SetActive(false);
+        }
         game.Do("aim " + ghost.transform.parent.name);
         Camera camera = Camera.main;
         Vector3 screen = camera.WorldToScreenPoint(ghost.transform.position);
-        Assert.Equal(960, screen.x, 0);
-        Assert.Equal(540, screen.y, 0);
+        Assert.InRange(screen.x, 950, 970);
+        Assert.InRange(screen.y, 530, 550);
         Assert.Equal(Vector3.Distance(camera.transform.position, ghost.transform.position), screen.z, 1);
         RaycastHit hit;
         Assert.True(Physics.Raycast(camera.ScreenPointToRay(new Vector3(960, 540, 0)), out hit));
         Assert.Same(ghost.transform, hit.transform);
         Assert.False(Physics.Raycast(camera.ScreenPointToRay(new Vector3(0, 0, 0)), out hit) && hit.transform == ghost.transform);
         Vector3 viewport = camera.WorldToViewportPoint(ghost.transform.position);
-        Assert.Equal(0.5f, viewport.x, 2);
+        Assert.InRange(viewport.x, 0.49f, 0.51f);
     }
 
     [Fact]

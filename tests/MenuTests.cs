@@ -16,11 +16,6 @@ public class MenuTests
         this.game = game;
     }
 
-    static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
     [Fact]
     public void StartUpShowsTheSplashThenTheMainMenu()
     {
@@ -54,9 +49,9 @@ public class MenuTests
         Assert.Contains(game.Log, l => l.StartsWith("Achievements:"));
         Assert.Contains(game.Log, l => l.StartsWith("Leaderboards:"));
         game.Do("click Play", "wait 2");
-        Assert.Equal("LevelSelection", Scene);
+        Assert.Equal("LevelSelection", GameFixture.Scene);
         game.Do("click Back", "wait 2");
-        Assert.Equal("MainMenu", Scene);
+        Assert.Equal("MainMenu", GameFixture.Scene);
     }
 
     [Fact]
@@ -117,10 +112,10 @@ public class MenuTests
         if (!tiny[2].Completed)
         {
             game.Do("click deadly_ghosts/Level1", "wait 2");
-            Assert.Equal("LevelSelection", Scene);
+            Assert.Equal("LevelSelection", GameFixture.Scene);
         }
         game.Do("click tiny_spirits/Level1", "wait 3");
-        Assert.Equal("GhostBusterAR", Scene);
+        Assert.Equal("GhostBusterAR", GameFixture.Scene);
         Assert.Same(tiny[0], Model.CurrentMission.CurrentLevel);
     }
 

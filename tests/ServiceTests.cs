@@ -100,6 +100,11 @@ public class ServiceTests
     {
         Online(false);
         Online(true);
+        // With the network up, a page that doesn't answer turns Online off until it answers again.
+        Web.Up = false;
+        game.Until(() => !Model.Online, 15);
+        Web.Up = true;
+        game.Until(() => Model.Online, 15);
         WebAsync web = new WebAsync();
         Web.Up = false;
         GlobalGameObject.Run(web.GetResponse(WebRequest.Create("http://google.com")));
