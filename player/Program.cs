@@ -199,7 +199,7 @@ public static class Program
         }
         if (SceneManager.GetActiveScene().name == "GhostBusterAR")
         {
-            Console.WriteLine("health " + Model.Health + ", time left " + Timer.ValueInt + (GameManager.Paused ? ", paused" : ""));
+            Console.WriteLine("health " + Model.Health + ", time left " + Timer.ValueInt + (GameManager.Paused ? ", paused" : "") + (Model.Sound.On ? "" : ", sound off"));
         }
     }
 }

@@ -171,11 +171,11 @@ public static class Scenes
 
         hud.PausePanel = (RectTransform)Go("PausePanel", h, 960, -350, 600, 300).transform;
         Transform p = hud.PausePanel;
-        Btn("Resume", p, () => hud.TogglePauseHandler(), 0, 100);
-        Btn("Settings", p, hud.SettingsHandler, -200, 0);
-        Btn("Levels", p, hud.LevelsHandler, 200, 0);
-        Btn("Home", p, hud.HomeHandler, -200, -100);
-        hud.ARModeButtonImage = Btn("Sound", p, hud.ToggleSound, 200, -100).GetComponent<Image>();
+        Btn("Resume", p, () => hud.TogglePauseHandler(), 0, 250);
+        Btn("Settings", p, hud.SettingsHandler, -200, 150);
+        Btn("Levels", p, hud.LevelsHandler, 200, 150);
+        Btn("Home", p, hud.HomeHandler, -200, 50);
+        hud.ARModeButtonImage = Btn("Sound", p, hud.ToggleSound, 200, 50).GetComponent<Image>();
         hud.PauseBlocker = (RectTransform)Off(Img("PauseBlocker", h, 960, 540, 1920, 1080).gameObject).transform;
         hud.SettingsPopup = Settings(h).gameObject;
 

@@ -11,6 +11,7 @@ using Xunit;
 public class GameFixture
 {
     public readonly List<string> Log = new List<string>();
+    public readonly float BootTime;
 
     public GameFixture()
     {
@@ -21,6 +22,7 @@ public class GameFixture
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
         Web.Start();
         Program.Boot();
+        BootTime = Time.time;
     }
 
     public static string Scene

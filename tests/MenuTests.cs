@@ -30,6 +30,7 @@ public class MenuTests
         Assert.Equal(new[] { "Tiny Spirits", "Deadly Ghosts" }, Model.Missions.Select(m => m.Name));
         Assert.All(Model.Missions, m => Assert.Equal(3, m.Levels.Length));
         Assert.Same(Model.Missions[0].Levels[1], Model.Missions[0].Levels[0].Next);
+        Assert.InRange(game.BootTime, 4, 8);
         Assert.True(Model.MainScreenOpened);
         Assert.True(Model.ModelInitialized);
     }

@@ -48,6 +48,7 @@ public class ServiceTests
         FBPost post = FB.Posted.Last();
         Assert.Equal(posted + 1, FB.Posted.Count);
         Assert.Equal("me/photos", post.Query);
+        Assert.Equal("Got them all", post.Fields["message"]);
         Assert.Equal("Success", NativeAlert.AndroidNativeAlert.Title);
         Assert.False(GenericOverlay.isShowing);
 

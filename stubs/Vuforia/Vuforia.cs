@@ -19,7 +19,11 @@ namespace Vuforia
             return true;
         }
 
-        public bool Start() { return true; }
+        public bool Start()
+        {
+            UnityEngine.Debug.Log("Camera started: " + direction);
+            return true;
+        }
         public bool Stop() { return true; }
         public bool Deinit() { return true; }
         public CameraDirection GetCameraDirection() { return direction; }

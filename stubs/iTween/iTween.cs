@@ -7,7 +7,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeOutQuint, easeOutExpo, easeOutQuart, easeOutBounce, spring }
 
-    // kind: 0 float, 1 int, 2 Vector3 value; 3 MoveTo; 4 MoveBy
+    // kind: 0 number (sent as a float; the receiver's int parameter takes it rounded), 2 Vector3 value; 3 MoveTo; 4 MoveBy
     int kind;
     Vector3 a, b, moved;
     float time = 1, delay, t;
@@ -53,7 +53,7 @@ public class iTween : MonoBehaviour
     public static void ValueTo(GameObject target, Hashtable args)
     {
         object from = args["from"], to = args["to"];
-        int kind = from is Vector3 || to is Vector3 ? 2 : from is int && to is int ? 1 : 0;
+        int kind = from is Vector3 || to is Vector3 ? 2 : 0;
         var tw = Add(target, args, kind);
         tw.a = Vec(from);
         tw.b = Vec(to);
@@ -169,7 +169,7 @@ public class iTween : MonoBehaviour
         }
         else if (onupdate != null)
         {
-            object val = kind == 2 ? v : kind == 1 ? (object)(int)Math.Round(v.x) : v.x;
+            object val = kind == 2 ? v : (object)v.x;
             gameObject.SendMessage(onupdate, val, SendMessageOptions.DontRequireReceiver);
         }
         if (p < 1 || stopped)
