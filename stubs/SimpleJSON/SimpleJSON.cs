@@ -392,7 +392,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONArray : JSONNode, IEnumerable<JSONNode>
+    public class JSONArray : JSONNode
     {
         List<JSONNode> items = new List<JSONNode>();
 
@@ -423,16 +423,6 @@ namespace SimpleJSON
         }
 
         public override int Count { get { return items.Count; } }
-
-        public IEnumerator<JSONNode> GetEnumerator()
-        {
-            return items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return items.GetEnumerator();
-        }
 
         public override string ToString()
         {
