@@ -16,27 +16,16 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
-        // A copy, so listeners added or removed during Invoke take effect next time.
+        // A copy, so listeners added during Invoke take effect next time.
         protected Delegate[] Calls()
         {
             return calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
     }
 
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -50,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0)
         {

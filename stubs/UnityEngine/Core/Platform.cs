@@ -49,7 +49,6 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return "file://" + dataPath + "/StreamingAssets"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static void Quit() { }
 
         public static NetworkReachability internetReachability
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
             get => list.ToArray();
             set => list = new List<AnimationEvent>(value ?? new AnimationEvent[0]);
         }
-        public void AddEvent(AnimationEvent e) => list.Add(e);
     }
 
     public class RuntimeAnimatorController : Object

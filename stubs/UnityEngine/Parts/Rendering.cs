@@ -14,7 +14,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public void SetTextureOffset(string name, Vector2 offset) => offsets[name] = offset;
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     }
 
     public class LineRenderer : Component
@@ -22,10 +21,7 @@ namespace UnityEngine
         Vector3[] points = new Vector3[2];
         public bool enabled = true;
         public Material[] sharedMaterials = { new Material() };
-        public Material material { get => sharedMaterials[0]; set => sharedMaterials[0] = value; }
-        public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class SpriteRenderer : Component
