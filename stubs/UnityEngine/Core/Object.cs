@@ -71,7 +71,7 @@ namespace UnityEngine
             RectTransform a = s.tr, b = g.tr;
             map[a] = b;
             b.lp = a.lp; b.lr = a.lr; b.ls = a.ls;
-            b.sizeDelta = a.sizeDelta; b.pivot = a.pivot; b.anchorMin = a.anchorMin; b.anchorMax = a.anchorMax;
+            b.sizeDelta = a.sizeDelta; b.pivot = a.pivot;
             foreach (Component c in s.comps)
             {
                 if (c == a) continue;

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine's Transform and RectTransform (local position/rotation/scale composed through the parents).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp, ls = Vector3.one;
         internal Quaternion lr = Quaternion.identity;
@@ -42,7 +41,6 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public void LookAt(Transform target) { LookAt(target.position); }
 
         public void LookAt(Vector3 target)
@@ -94,16 +92,12 @@ namespace UnityEngine
             p.kids.Remove(this);
             p.kids.Insert(Math.Max(0, Math.Min(i, p.kids.Count)), this);
         }
-
-        public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get { return new Vector2(lp.x, lp.y); } set { lp = new Vector3(value.x, value.y, lp.z); } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
     }
