@@ -15,7 +15,11 @@ public static class Web
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+        // Both spellings: a machine may already set the lower-case one, which is read first.
+        string proxy = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        Environment.SetEnvironmentVariable("http_proxy", proxy);
+        Environment.SetEnvironmentVariable("HTTP_PROXY", proxy);
+        Environment.SetEnvironmentVariable("no_proxy", null);
         Environment.SetEnvironmentVariable("NO_PROXY", null);
         Thread thread = new Thread(() => {
             while (true)
