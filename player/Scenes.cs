@@ -94,7 +94,6 @@ public static class Scenes
         s.MissionPrefab = mission;
 
         ScrollRect scroll = Go("Scroll", t, 0, 0, 1500, 900).AddComponent<ScrollRect>();
-        scroll.horizontal = true;
         scroll.content = (RectTransform)Go("ScrollContent", scroll.transform, 0, 0, 3000, 900).transform;
         scroll.onValueChanged.AddListener(v => s.onChange());
         s.ScrollContent = scroll.content;

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     public static class Analytics
     {
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Events = new List<KeyValuePair<string, IDictionary<string, object>>>();
 
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             Events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName,
                 eventData == null ? null : new Dictionary<string, object>(eventData)));
-            return AnalyticsResult.Ok;
         }
     }
 }

@@ -29,7 +29,6 @@ namespace Facebook.Unity
     public class FBPost
     {
         public string Query;
-        public HttpMethod Method;
         public Dictionary<string, object> Fields;
     }
 
@@ -66,7 +65,7 @@ namespace Facebook.Unity
             Result r = Answer(IsLoggedIn ? null : "User is not logged in");
             if (r.Error == null && !r.Cancelled)
             {
-                Posted.Add(new FBPost { Query = query, Method = method, Fields = formData == null ? null : new Dictionary<string, object>(formData.fields) });
+                Posted.Add(new FBPost { Query = query, Fields = formData == null ? null : new Dictionary<string, object>(formData.fields) });
                 r.RawResult = "{\"id\":\"" + Posted.Count + "\",\"post\":\"" + query + "\"}";
             }
             if (callback != null)

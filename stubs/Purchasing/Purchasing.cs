@@ -102,12 +102,10 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
 
         public ProductDefinition(string id, ProductType type)
         {
             this.id = storeSpecificId = id;
-            this.type = type;
         }
     }
 

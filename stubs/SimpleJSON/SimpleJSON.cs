@@ -179,12 +179,11 @@ namespace SimpleJSON
         public virtual JSONNode this[int index]
         {
             get { return new JSONLazy(null, null); }
-            set { }
         }
 
         public virtual int Count { get { return 0; } }
         public virtual IEnumerable<string> Keys { get { return new string[0]; } }
-        public virtual string Value { get { return null; } set { Set(new JSONData(value)); } }
+        public virtual string Value { get { return null; } }
         public virtual JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
 
         internal virtual bool IsNull { get { return false; } }
@@ -198,13 +197,11 @@ namespace SimpleJSON
                 double d;
                 return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
             }
-            set { Set(new JSONData(value.ToString("R", CultureInfo.InvariantCulture), true)); }
         }
 
         public float AsFloat
         {
             get { return (float)AsDouble; }
-            set { Set(new JSONData(value.ToString("R", CultureInfo.InvariantCulture), true)); }
         }
 
         public int AsInt
@@ -294,7 +291,7 @@ namespace SimpleJSON
             this.raw = raw;
         }
 
-        public override string Value { get { return value; } set { Set(new JSONData(value)); } }
+        public override string Value { get { return value; } }
         internal override bool IsNull { get { return value == null; } }
 
         internal override void Set(JSONNode v)
@@ -399,17 +396,6 @@ namespace SimpleJSON
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < items.Count ? items[index] : new JSONLazy(this, null); }
-            set
-            {
-                if (index >= 0 && index < items.Count)
-                {
-                    items[index] = value ?? new JSONData(null);
-                }
-                else
-                {
-                    Add(value);
-                }
-            }
         }
 
         public void Add(JSONNode n)

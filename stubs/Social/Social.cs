@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -21,7 +20,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get { return "Local User"; } }
 
             public void Authenticate(Action<bool> callback)
             {

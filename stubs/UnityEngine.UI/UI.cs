@@ -10,11 +10,7 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
@@ -31,7 +27,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string content = "";
 
@@ -61,19 +57,13 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent clicked = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return clicked; }
-            set { clicked = value; }
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && interactable)
             {
-                clicked.Invoke();
+                onClick.Invoke();
             }
         }
     }
@@ -85,13 +75,8 @@ namespace UnityEngine.UI
         }
 
         private float min, max = 1f, val;
-        private SliderEvent changed = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get { return changed; }
-            set { changed = value; }
-        }
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         public float minValue
         {
@@ -116,7 +101,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 val = v;
-                changed.Invoke(v);
+                onValueChanged.Invoke(v);
             }
         }
     }
@@ -138,17 +123,9 @@ namespace UnityEngine.UI
         {
         }
 
-        private ScrollRectEvent changed = new ScrollRectEvent();
-
         public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
 
-        public ScrollRectEvent onValueChanged
-        {
-            get { return changed; }
-            set { changed = value; }
-        }
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
         // Where the view sits over the content, 0..1 on each axis (0 when the content fits).
         public Vector2 normalizedPosition
@@ -163,7 +140,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // No inertia or elasticity: the content follows the drag on the enabled axes.
+        // No inertia or elasticity: the content follows the drag.
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (content == null || !isActiveAndEnabled)
@@ -171,8 +148,8 @@ namespace UnityEngine.UI
                 return;
             }
             Vector2 d = eventData.delta, p = content.anchoredPosition;
-            content.anchoredPosition = new Vector2(p.x + (horizontal ? d.x : 0f), p.y + (vertical ? d.y : 0f));
-            changed.Invoke(normalizedPosition);
+            content.anchoredPosition = new Vector2(p.x + d.x, p.y + d.y);
+            onValueChanged.Invoke(normalizedPosition);
         }
     }
 

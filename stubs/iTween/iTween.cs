@@ -37,8 +37,7 @@ public class iTween : MonoBehaviour
         {
             tw.delay = Convert.ToSingle(h["delay"]);
         }
-        object e = h["easetype"];
-        tw.ease = e == null ? EaseType.linear : e is EaseType et ? et : (EaseType)Enum.Parse(typeof(EaseType), e.ToString(), true);
+        tw.ease = h["easetype"] is EaseType e ? e : EaseType.linear;
         tw.pingpong = string.Equals(h["looptype"]?.ToString(), "pingpong", StringComparison.OrdinalIgnoreCase);
         tw.onupdate = (string)h["onupdate"];
         tw.oncomplete = (string)h["oncomplete"];

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public static TextWriter Output = Console.Out;
         public static NetworkReachability? Reachability;
         internal static double now;
         internal static bool atEnd;
@@ -40,11 +39,6 @@ namespace UnityEngine
         public static void AddResource(string path, Object asset)
         {
             resources[path] = asset;
-            if (asset is GameObject g && g.tr.p == null && !g.asset)
-            {
-                g.asset = true;
-                Refresh(g);
-            }
         }
 
         public static GameObject Prefab(string name) { return new GameObject(name) { asset = true }; }

@@ -162,8 +162,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         internal GameObject Root { get { Transform t = tr; while (t.p != null) t = t.p; return t.go; } }
         internal bool Chain { get { return act && (tr.p == null || tr.p.go.Chain); } }
         public RectTransform transform { get { return tr; } }
@@ -197,12 +195,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type t)
-        {
-            foreach (Component c in comps) if (t.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var r = new List<T>();
@@ -221,8 +213,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -253,13 +243,7 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.objects.FindAll(g => g.tg == tag && g.activeInHierarchy).ToArray();
+            return Engine.objects.Find(g => g.tg == tag && g.activeInHierarchy);
         }
     }
 
@@ -268,14 +252,11 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go?.tr; } }
-        public string tag { get { return go.tg; } set { go.tg = value; } }
         public bool CompareTag(string t) { return go.CompareTag(t); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, options); }
-        public void SendMessage(string method, SendMessageOptions options) { go.SendMessage(method, null, options); }
         internal virtual void EngineTick() { }
     }
 

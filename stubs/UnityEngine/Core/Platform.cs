@@ -26,7 +26,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Emit(message, LogType.Log); }
-        public static void LogWarning(object message) { Emit(message, LogType.Warning); }
         public static void LogError(object message) { Emit(message, LogType.Error); }
 
         public static void LogException(Exception e)
@@ -62,7 +61,7 @@ namespace UnityEngine
         internal static void Emit(string m, string stack, LogType t)
         {
             string pre = t == LogType.Log ? "" : t == LogType.Warning ? "Warning: " : t == LogType.Exception ? "Exception: " : "Error: ";
-            Engine.Output.WriteLine(pre + m + (t == LogType.Exception ? "\n" + stack : ""));
+            Console.WriteLine(pre + m + (t == LogType.Exception ? "\n" + stack : ""));
             logMessageReceived?.Invoke(m, stack, t);
         }
     }

@@ -8,9 +8,7 @@ namespace UnityEngine
     public class AnimationEvent
     {
         public float time;
-        public string functionName, stringParameter;
-        public float floatParameter;
-        public int intParameter;
+        public string functionName;
     }
 
     public class AnimationClip : Object
@@ -66,7 +64,7 @@ namespace UnityEngine
             {
                 if (e.time > to || e.time < from || e.time == from && from > 0)
                     continue;
-                SendMessage(e.functionName, e.stringParameter ?? (e.floatParameter != 0 ? (object)e.floatParameter : e.intParameter != 0 ? e.intParameter : null));
+                SendMessage(e.functionName);
                 if (clip != c || time != to || !playing)
                     return;
             }

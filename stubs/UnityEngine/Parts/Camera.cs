@@ -8,7 +8,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         float? fixedAspect;
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public float aspect { get => fixedAspect ?? (float)Screen.width / Screen.height; set => fixedAspect = value; }
 
@@ -86,7 +86,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    hit = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = c };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return found;

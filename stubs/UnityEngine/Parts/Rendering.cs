@@ -13,7 +13,6 @@ namespace UnityEngine
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Color color = Color.white;
         public void SetTextureOffset(string name, Vector2 offset) => offsets[name] = offset;
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
     }
 
     public class LineRenderer : Component
@@ -38,9 +37,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public class Texture2D : Object
@@ -48,9 +45,8 @@ namespace UnityEngine
         byte[] px;
         public int width { get; }
         public int height { get; }
-        public TextureFormat format { get; }
+        TextureFormat format;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
