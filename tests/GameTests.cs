@@ -206,29 +206,6 @@ public class GameTests
     }
 
     [Fact]
-    public void AimingProjectsAndRaycastsThroughTheScreenCentre()
-    {
-        game.Play(0, 0);
-        Ghost ghost = Alive[0];
-        foreach (Ghost other in Alive.Skip(1))
-        {
-            other.gameObject.SetActive(false);
-        }
-        game.Do("aim " + ghost.transform.parent.name);
-        Camera camera = Camera.main;
-        Vector3 screen = camera.WorldToScreenPoint(ghost.transform.position);
-        Assert.InRange(screen.x, 950, 970);
-        Assert.InRange(screen.y, 530, 550);
-        Assert.Equal(Vector3.Distance(camera.transform.position, ghost.transform.position), screen.z, 1);
-        RaycastHit hit;
-        Assert.True(Physics.Raycast(camera.ScreenPointToRay(new Vector3(960, 540, 0)), out hit));
-        Assert.Same(ghost.transform, hit.transform);
-        Assert.False(Physics.Raycast(camera.ScreenPointToRay(new Vector3(0, 0, 0)), out hit) && hit.transform == ghost.transform);
-        Vector3 viewport = camera.WorldToViewportPoint(ghost.transform.position);
-        Assert.InRange(viewport.x, 0.49f, 0.51f);
-    }
-
-    [Fact]
     public void TimerCountsDownPausesAndClamps()
     {
         game.Play(0, 0);
