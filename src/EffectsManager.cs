@@ -373,11 +373,11 @@ public class EffectsManager : MonoBehaviour
 		                                         "onupdate", "setScore", "oncomplete", "scoreUpComplete"));
 	}
 	#region ScoreUp Callback
-	private void setScore(int no)
+	private void setScore(float no)
 	{
 		if (scoreText != null)
 		{
-			scoreText.text = no.ToString ();
+			scoreText.text = Mathf.RoundToInt (no).ToString ();
 		}
 	}
 	#endregion
@@ -398,11 +398,11 @@ public class EffectsManager : MonoBehaviour
 		                                         "onupdate", "setScore1", "oncomplete", "scoreUpComplete1"));
 	}
 	#region ScoreUp Callback
-	private void setScore1(int no)
+	private void setScore1(float no)
 	{
 		if (scoreText1 != null)
 		{
-			scoreText1.text = no.ToString ();
+			scoreText1.text = Mathf.RoundToInt (no).ToString ();
 		}
 	}
 	#endregion

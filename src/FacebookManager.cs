@@ -100,6 +100,9 @@ public class FacebookManager : MonoBehaviour {
 		if (!FB.IsLoggedIn) {
 			// Asks for publish_actions, which the photo post relies on.
 			FB.LogInWithPublishPermissions(new List<string>(){"publish_actions"}, LoginResult);
+		} else if (FBShareDialog.activeSelf) {
+			// Init found a saved login, so the share goes on as LoginResult would go on with it.
+			Share();
 		}
 	}
 

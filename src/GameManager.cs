@@ -153,7 +153,7 @@ public class GameManager : SceneBase {
 
 	void OnLevelChange(int no)
 	{
-		StartGame();
+		StartCoroutine(StartGame());
 	}
 
 	//Hurt me!!!! :(

@@ -36,6 +36,7 @@ public class Ghost : MonoBehaviour
 
     float focusGainSpeed;
     float originalSpeed;
+    float speed;
 
     float health;
     private bool hasChild;
@@ -90,6 +91,7 @@ public class Ghost : MonoBehaviour
         currentPathIndex = 0;
 
         originalSpeed = gData.speed;
+        speed = originalSpeed;
         focusGainSpeed = gData.speedOnFocus;
 
         SetPath();
@@ -144,7 +146,7 @@ public class Ghost : MonoBehaviour
         {
             // Speed is the fraction of the path covered per second. A speed of 0.25 crosses the
             // path in 4 seconds.
-            currentPathPercent += gData.speed * Time.deltaTime;
+            currentPathPercent += speed * Time.deltaTime;
 
             if (currentPathPercent > 1.0f)
             {
@@ -202,7 +204,11 @@ public class Ghost : MonoBehaviour
 
             if (gData.speedUpOnFocus && IsGhostSeen())
             {
-                gData.speed = focusGainSpeed;
+                speed = focusGainSpeed;
+            }
+            else
+            {
+                speed = originalSpeed;
             }
 
         }

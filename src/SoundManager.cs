@@ -497,6 +497,7 @@ public class SoundManager : MonoBehaviour
 
         Stop(source);
         audioSources[tag].Remove(source);
+        fadeOutSources.Remove(source);
         pool.Enqueue(source);
     }
 

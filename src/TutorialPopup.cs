@@ -201,6 +201,7 @@ public class TutorialPopup : MonoBehaviour,IActionQueueItem {
 		closing=true;
 		iTween.Stop(popup);
 		iTween.Stop(pointer.gameObject);
+		iTween.Stop(gameObject);
 		popup.transform.localScale = Vector3.one;
 		instructions.transform.localScale = Vector3.one;
 		instructions.transform.SetParent(popup.transform);
@@ -216,9 +217,7 @@ public class TutorialPopup : MonoBehaviour,IActionQueueItem {
 
 	public IEnumerator Run(){
 		wait = true;		
-		instructions.text = message;
-
-		popup.SetActive(true);
+		ShowPopup();
 
 		 Coroutine pulsate = StartCoroutine(Pulsate());
 

@@ -133,6 +133,9 @@ public class GameTests
         game.Play(0, 1);
         Ghost[] first = Alive;
         Ghost sky = first.Single(g => g.transform.parent.name == "ghost2");
+        // ghost1 speeds up while in view, without changing the level's data.
+        game.Do("aim ghost1", "wait 0.5");
+        Assert.Equal(0.05f, Model.CurrentMission.CurrentLevel.Ghosts[1].speed);
         game.Until(() => Alive.Length > 3, 12);
         Ghost[] children = Alive.Except(first).ToArray();
         Assert.Equal(2, children.Length);
@@ -152,6 +155,7 @@ public class GameTests
         game.Play(0, 0);
         Text instructions = GameObject.Find("Instructions").GetComponent<Text>();
         Assert.Equal(Model.Tutorial.Items["TILT"], instructions.text);
+        Assert.Equal(new Vector2(740, instructions.preferredHeight + 40), GameObject.Find("Popup").GetComponent<RectTransform>().sizeDelta);
         game.Do("aim " + Alive[0].transform.parent.name, "wait 1");
         Assert.Equal(Model.Tutorial.Items["SHOOT"], instructions.text);
         Assert.Null(Model.Tutorial.Get("SHOOT"));

@@ -53,6 +53,13 @@ public class MenuTests
         Assert.Equal("LevelSelection", GameFixture.Scene);
         game.Do("click Back", "wait 2");
         Assert.Equal("MainMenu", GameFixture.Scene);
+        // A new scene that wakes before the old one is destroyed keeps its queue.
+        GameObject old = GameObject.FindGameObjectWithTag("Scene");
+        Object.Instantiate(old);
+        Object.Destroy(old);
+        game.Do("wait 1");
+        SceneBase.Add(() => null);
+        game.Open("MainMenu");
     }
 
     [Fact]

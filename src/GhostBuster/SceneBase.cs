@@ -13,6 +13,7 @@ namespace GhostBuster {
 
         private static SceneBase self;
         protected static ActionQueue queue;
+        private ActionQueue ownQueue;
         protected bool ready;
         
         public static void Add(System.Func<IActionQueueItem> item, System.Action stopped = null) {
@@ -37,8 +38,9 @@ namespace GhostBuster {
 
         protected virtual void Awake() {
             self = this;
-            // Each scene replaces the shared queue, and OnDestroy stops and clears it.
-            queue = new ActionQueue();
+            // Each scene replaces the shared queue, and its OnDestroy stops its own queue and clears
+            // the shared one only while it is still that queue.
+            queue = ownQueue = new ActionQueue();
         }
         
         protected virtual IEnumerator Start() {            
@@ -83,10 +85,8 @@ namespace GhostBuster {
 
         protected virtual void OnDestroy() {
 
-            // A queue created by a newer scene's Awake before this OnDestroy would also be stopped
-            // here.
-            if (queue != null) {
-                queue.Stop();
+            ownQueue.Stop();
+            if (queue == ownQueue) {
                 queue = null;
             }
         }

@@ -7,7 +7,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeOutQuint, easeOutExpo, easeOutQuart, easeOutBounce, spring }
 
-    // kind: 0 number (sent as a float; the receiver's int parameter takes it rounded), 2 Vector3 value; 3 MoveTo; 4 MoveBy
+    // kind: 0 number (sent as a float), 2 Vector3 value; 3 MoveTo; 4 MoveBy
     int kind;
     Vector3 a, b, moved;
     float time = 1, delay, t;

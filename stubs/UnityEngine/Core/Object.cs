@@ -227,7 +227,13 @@ namespace UnityEngine
                 if (ps.Length == 1)
                 {
                     Type pt = ps[0].ParameterType;
-                    args[0] = value == null || pt.IsInstanceOfType(value) ? value : value is IConvertible ? Convert.ChangeType(value, pt, System.Globalization.CultureInfo.InvariantCulture) : value;
+                    // As in Unity, an argument of another type is not converted: the call fails.
+                    if (value != null && !pt.IsInstanceOfType(value))
+                    {
+                        Debug.LogError("Failed to call function " + method + " of class " + c.GetType().Name);
+                        continue;
+                    }
+                    args[0] = value;
                     if (args[0] == null && pt.IsValueType) args[0] = Activator.CreateInstance(pt);
                 }
                 Engine.Call(c, m, args);
