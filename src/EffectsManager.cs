@@ -164,7 +164,7 @@ public class EffectsManager : MonoBehaviour
 			scale = 100;
 		}
 		float targetScale = scale + scale * (percen / 100.0f);
-		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 ((float)scale, (float)scale, 1.0f), "to", new Vector3 (targetScale, targetScale, 1.0f), 
+		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (scale, scale, 1.0f), "to", new Vector3 (targetScale, targetScale, 1.0f), 
 		                                         "time", time, "easetype", iTween.EaseType.easeOutQuint, "onupdate", "setScale", "oncomplete", "setScaleComplete"));
 	}
 	#region Set Scale in Size In Out
@@ -201,7 +201,7 @@ public class EffectsManager : MonoBehaviour
 		else 
 		{
 			// The 255 values are clamped to 1 by the renderer, so this is white with alpha 0.
-			gameObject.GetComponent<SpriteRenderer> ().color = new Color ((float)255, (float)255, (float)255, 0.0f);
+			gameObject.GetComponent<SpriteRenderer> ().color = new Color (255, 255, 255, 0.0f);
 		}
 		
 		iTween.ValueTo (gameObject, iTween.Hash ("from",0.0f, "to", 1.0f, "time", time, "easetype", iTween.EaseType.linear, "delay", delay, "onupdate", "setAlpha"));
@@ -221,7 +221,7 @@ public class EffectsManager : MonoBehaviour
 		}
 		else 
 		{
-			gameObject.GetComponent<SpriteRenderer> ().color = new Color ((float)255, (float)255, (float)255, 1.0f);
+			gameObject.GetComponent<SpriteRenderer> ().color = new Color (255, 255, 255, 1.0f);
 		}
 		
 		iTween.ValueTo (gameObject, iTween.Hash ("from",1.0f, "to", 0.0f, "time", time, "easetype", iTween.EaseType.linear, 
@@ -250,7 +250,7 @@ public class EffectsManager : MonoBehaviour
 		}
 		else 
 		{
-			gameObject.GetComponent<SpriteRenderer> ().color = new Color ((float)255, (float)255, (float)255, newAlpha);
+			gameObject.GetComponent<SpriteRenderer> ().color = new Color (255, 255, 255, newAlpha);
 		}
 	}
 	#endregion
@@ -344,7 +344,7 @@ public class EffectsManager : MonoBehaviour
 		// Starts percen percent larger and bounces down to normal size. For example, 50 goes from
 		// 1.5 to 1.
 		float targetScale = scale + scale * (percen / 100.0f);
-		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (targetScale, targetScale, 1.0f), "to", new Vector3 ((float)scale, (float)scale, 1.0f), 
+		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (targetScale, targetScale, 1.0f), "to", new Vector3 (scale, scale, 1.0f), 
 		                                         "time", time, "easetype", iTween.EaseType.easeOutBounce, "onupdate", "setBounce", "oncomplete", "bounceInComplete"));
 	}
 	#region Bounce In Callbacks

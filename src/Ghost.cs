@@ -155,9 +155,7 @@ public class Ghost : MonoBehaviour
 
                 if(gData.randomPath)
                 {
-                    Vector3[] path = null;
-
-                    path = Pathfinder.GetPath(gData.distanceConstraint, gData.xConstraint, gData.yConstraint, gData.randomPath, gData.passThroughOrigin);
+                    Vector3[] path = Pathfinder.GetPath(gData.distanceConstraint, gData.xConstraint, gData.yConstraint, gData.randomPath, gData.passThroughOrigin);
                     // The new leg starts where the last one ended, so the ghost does not jump.
                     path[0] = this.path[this.path.Length - 1];
 

@@ -24,7 +24,7 @@ public class GlobalGameObject : MonoBehaviour
         DontDestroyOnLoad(this.gameObject);
         // The instantiated prefab is parented under this object so it lives as long as this
         // object, which is never destroyed on load.
-        GameObject globalPrefab = Instantiate(Resources.Load<GameObject>("Prefabs/GlobalPrefab")) as GameObject;
+        GameObject globalPrefab = Instantiate(Resources.Load<GameObject>("Prefabs/GlobalPrefab"));
         globalPrefab.name = "GlobalPrefab";
         globalPrefab.transform.SetParent(this.gameObject.transform);
         Model.Awake();

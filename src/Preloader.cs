@@ -74,9 +74,7 @@ public class Preloader : MonoBehaviour {
         
         yield return null;
 
-        AsyncOperation operation = null;
-
-        operation = Resources.UnloadUnusedAssets();
+        AsyncOperation operation = Resources.UnloadUnusedAssets();
 
         yield return operation;
 

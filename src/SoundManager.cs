@@ -380,8 +380,7 @@ public class SoundManager : MonoBehaviour
         // and play straight to the listener.
         if (tag == "music" && clip.name == "Ghost bg loop02_mixdown")
         {
-            string nameSource = "Master";
-            source.outputAudioMixerGroup = mixer.FindMatchingGroups(nameSource)[0];
+            source.outputAudioMixerGroup = mixer.FindMatchingGroups("Master")[0];
         }
         else
         {
