@@ -139,8 +139,8 @@ public class EffectsManager : MonoBehaviour
 		}
 		// Starts percen percent larger and eases to scale. For example, percen 20 at scale 1 goes
 		// from 1.2 to 1. A negative percen, such as the overlay's -30, grows up from 0.7.
-		float targetScale1 = scale + scale * (percen / 100.0f);
-		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (targetScale1, targetScale1, 1.0f), "to", new Vector3 (scale, scale, 1.0f), 
+		float startScale = scale + scale * (percen / 100.0f);
+		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (startScale, startScale, 1.0f), "to", new Vector3 (scale, scale, 1.0f), 
 		                                         "time", time, "easetype", iTween.EaseType.easeOutQuint, "onupdate", "setScale", "oncomplete", "sizeInComplete"));
 	}
 	#region Size In Callbacks
@@ -343,8 +343,8 @@ public class EffectsManager : MonoBehaviour
 		int scale = 1;
 		// Starts percen percent larger and bounces down to normal size. For example, 50 goes from
 		// 1.5 to 1.
-		float targetScale = scale + scale * (percen / 100.0f);
-		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (targetScale, targetScale, 1.0f), "to", new Vector3 (scale, scale, 1.0f), 
+		float startScale = scale + scale * (percen / 100.0f);
+		iTween.ValueTo (gameObject, iTween.Hash ("from", new Vector3 (startScale, startScale, 1.0f), "to", new Vector3 (scale, scale, 1.0f), 
 		                                         "time", time, "easetype", iTween.EaseType.easeOutBounce, "onupdate", "setBounce", "oncomplete", "bounceInComplete"));
 	}
 	#region Bounce In Callbacks

@@ -90,7 +90,7 @@ public class GameManager : SceneBase {
 		// Adds the handler only while OnLose is empty, so repeated calls never double it.
 		if (hudManager.OnLose == null)
 		{
-			hudManager.OnLose += PlaySoroundAttack;
+			hudManager.OnLose += PlaySurroundAttack;
 		}
 
 		yield return null;
@@ -311,7 +311,7 @@ public class GameManager : SceneBase {
 		}
 	}
 
-	void PlaySoroundAttack(){
+	void PlaySurroundAttack(){
 		for(int i =0; i< ghosts.Count; i++){
 			ghosts[i].PlaySurroundAttack();
 		}

@@ -20,7 +20,7 @@ public class GenericOverlay : MonoBehaviour, IActionQueueItem
 	private EffectsManager effectsManager;
 	private bool hideOnClick;
 	
-	private static GameObject tmp;
+	private static GameObject objectToDestroy;
 	private static GameObject pendingGameObject;
 	
 	private void Awake()
@@ -118,9 +118,9 @@ public class GenericOverlay : MonoBehaviour, IActionQueueItem
 		iTween.Stop (child);
 		Destroy (child.GetComponent<CanvasGroup> ());
 		Destroy (child.GetComponent<iTween> ());
-		if (tmp != null)
+		if (objectToDestroy != null)
 		{
-			Destroy (tmp);
+			Destroy (objectToDestroy);
 		}
 		child.SetActive (false);
 		child.transform.SetParent (childParent);
@@ -156,7 +156,7 @@ public class GenericOverlay : MonoBehaviour, IActionQueueItem
 	{
 		GenericOverlay.self.hideOnClick = true;
 		GenericOverlay.self.animating = false;
-		tmp = o;
+		objectToDestroy = o;
 		GenericOverlay.self.CloseHandler ();
 		if (GenericOverlay.self.group != null && GenericOverlay.self.group.alpha == 1.0f)
 		{

@@ -10,7 +10,7 @@ public class LevelSelection : SceneBase
     public GameObject MissionPrefab;
     public Transform ScrollContent;
 
-    private RectTransform contectRT;
+    private RectTransform contentRT;
 
     public Button LeftArrow;
     public Button RightArrow;
@@ -24,7 +24,7 @@ public class LevelSelection : SceneBase
     {
         AddMissions();
 
-        contectRT = ScrollContent.GetComponent<RectTransform>();
+        contentRT = ScrollContent.GetComponent<RectTransform>();
 
         yield return null;
 
@@ -64,23 +64,23 @@ public class LevelSelection : SceneBase
 
     public void onChange()
     {
-        Position = contectRT.anchoredPosition.x;
+        Position = contentRT.anchoredPosition.x;
     }
 
     void Update()
     {  
-        if (contectRT == null) return;
-        if (contectRT.anchoredPosition.x >= 0)
+        if (contentRT == null) return;
+        if (contentRT.anchoredPosition.x >= 0)
         {
             LeftArrow.gameObject.SetActive(false);
             RightArrow.gameObject.SetActive(true);
         }
-        else if (contectRT.anchoredPosition.x < 0 && contectRT.anchoredPosition.x > -MissionPanelWidth)
+        else if (contentRT.anchoredPosition.x < 0 && contentRT.anchoredPosition.x > -MissionPanelWidth)
         {
             LeftArrow.gameObject.SetActive(true);
             RightArrow.gameObject.SetActive(true);
         }
-        else if (contectRT.anchoredPosition.x <= -MissionPanelWidth)
+        else if (contentRT.anchoredPosition.x <= -MissionPanelWidth)
         {
             LeftArrow.gameObject.SetActive(true);
             RightArrow.gameObject.SetActive(false);
@@ -97,7 +97,7 @@ public class LevelSelection : SceneBase
 
             iTween.Stop(gameObject);
             iTween.ValueTo(gameObject, iTween.Hash(
-                "from", contectRT.anchoredPosition.x,
+                "from", contentRT.anchoredPosition.x,
                 "to", xpos,
                 "time", 0.3f,
                 "easetype", iTween.EaseType.linear,
@@ -110,7 +110,7 @@ public class LevelSelection : SceneBase
 
     private void setPosition(float pos)
     {
-        contectRT.anchoredPosition = new Vector2(pos, contectRT.anchoredPosition.y);
+        contentRT.anchoredPosition = new Vector2(pos, contentRT.anchoredPosition.y);
         this.Position = pos;
     }
 
@@ -121,7 +121,7 @@ public class LevelSelection : SceneBase
 
     public void LeftHandler()
     {
-        var v = contectRT.anchoredPosition.x + MissionPanelWidth;
+        var v = contentRT.anchoredPosition.x + MissionPanelWidth;
         if (v > 0) v = 0;
 
         Move(v);
@@ -129,7 +129,7 @@ public class LevelSelection : SceneBase
 
     public void RightHandler()
     {
-        var v = contectRT.anchoredPosition.x - MissionPanelWidth;
+        var v = contentRT.anchoredPosition.x - MissionPanelWidth;
         if (v < -MissionPanelWidth) v = -MissionPanelWidth;
 
         Move(v);

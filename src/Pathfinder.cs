@@ -19,17 +19,17 @@ using UnityEngine;
         // Int bounds go to the float Random.Range, so the max can be returned. For example {5, 10}
         // gives any value from 5 to 10.
         float _distance = GetRandomNo(distanceConstraint[0], distanceConstraint[1]);
-        float _fbDistance = GetRandomNo(xConstraint[0], xConstraint[1]);
-        float _lrDistance = GetRandomNo(yConstraint[0], yConstraint[1]);
+        float _horizontalDistance = GetRandomNo(xConstraint[0], xConstraint[1]);
+        float _verticalDistance = GetRandomNo(yConstraint[0], yConstraint[1]);
 
-        _path[0] = GetFrontPosition(_distance) + GetHorizontalPosition(_fbDistance) + GetVerticalPosition(_lrDistance);
+        _path[0] = GetFrontPosition(_distance) + GetHorizontalPosition(_horizontalDistance) + GetVerticalPosition(_verticalDistance);
 
         // The end point is the origin, or the same sideways and vertical offset with no forward
         // part.
         if (passThroughOrigin)
             _path[1] = Vector3.zero;
         else
-            _path[1] = GetHorizontalPosition(_fbDistance) + GetVerticalPosition(_lrDistance);
+            _path[1] = GetHorizontalPosition(_horizontalDistance) + GetVerticalPosition(_verticalDistance);
 
         return _path;
     }
@@ -92,10 +92,10 @@ using UnityEngine;
     {
        
 
-        Vector3 _paths = Random.onUnitSphere * GetRandomDistance();
-        _paths.y = Mathf.Clamp(_paths.y, -3, 3);
+        Vector3 _direction = Random.onUnitSphere * GetRandomDistance();
+        _direction.y = Mathf.Clamp(_direction.y, -3, 3);
         
-        return _paths;
+        return _direction;
     }
 
 

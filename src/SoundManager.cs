@@ -42,7 +42,7 @@ public class SoundManager : MonoBehaviour
     /// device.
     /// </summary>
     string On_KEY = "IS_SOUND_ON";
-    string SFS_KEY = "IS_SFX_ON";
+    string SFX_KEY = "IS_SFX_ON";
     string MUSIC_KEY = "IS_MUSIC_ON";
     string VOICE_KEY = "IS_VOICE_ON";
 
@@ -59,15 +59,15 @@ public class SoundManager : MonoBehaviour
             // The value defaults to 1 until a volume has been saved.
             float on = 1;
 
-            if (PlayerPrefs.HasKey(SFS_KEY))
-                on = PlayerPrefs.GetFloat(SFS_KEY);
+            if (PlayerPrefs.HasKey(SFX_KEY))
+                on = PlayerPrefs.GetFloat(SFX_KEY);
 
 
             return on;
         }
         set
         {
-            PlayerPrefs.SetFloat(SFS_KEY, value);
+            PlayerPrefs.SetFloat(SFX_KEY, value);
         }
     }
 

@@ -26,7 +26,7 @@ public class TutorialPopup : MonoBehaviour,IActionQueueItem {
 	private float showPopupTime=0.5f;
 	private float hidePopupTime=0.3f;
 	private float pulseTime=0.5f;
-	private float pulseTime2=0.8f;
+	private float scalePulseTime=0.8f;
 	private int sign=-1;
 
 	void Awake(){
@@ -175,10 +175,10 @@ public class TutorialPopup : MonoBehaviour,IActionQueueItem {
 		}else{
 			while (wait){
 				sign*=-1;
-				iTween.ValueTo(gameObject,iTween.Hash("from",new Vector3(1,1,1),"to",new Vector3(0.95f,0.95f,1),"time",pulseTime2,"easetype",iTween.EaseType.linear,"onupdate","setScale"));
-				yield return new WaitForSeconds(pulseTime2);
-				iTween.ValueTo(gameObject,iTween.Hash("from",new Vector3(0.95f,0.95f,1),"to",new Vector3(1,1,1),"time",pulseTime2,"easetype",iTween.EaseType.linear,"onupdate","setScale"));
-				yield return new WaitForSeconds(pulseTime2);
+				iTween.ValueTo(gameObject,iTween.Hash("from",new Vector3(1,1,1),"to",new Vector3(0.95f,0.95f,1),"time",scalePulseTime,"easetype",iTween.EaseType.linear,"onupdate","setScale"));
+				yield return new WaitForSeconds(scalePulseTime);
+				iTween.ValueTo(gameObject,iTween.Hash("from",new Vector3(0.95f,0.95f,1),"to",new Vector3(1,1,1),"time",scalePulseTime,"easetype",iTween.EaseType.linear,"onupdate","setScale"));
+				yield return new WaitForSeconds(scalePulseTime);
 			}
 		}
 

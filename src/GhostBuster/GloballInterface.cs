@@ -61,13 +61,13 @@ namespace GhostBuster {
             Ghosts = Model.ProcessArray<Ghost>(data["ghosts"], (i, o) => {
                 return new Ghost(i, mission, o);
             });
-            var tmp = new List<int>();
+            var thresholds = new List<int>();
             // Only the values are kept, in JSON key order; the keys themselves are ignored.
             Model.ProcessDictionary<int>(data["StarsThresholdPoints"], (i, o) => {
-                tmp.Add(o.AsInt);
+                thresholds.Add(o.AsInt);
 				return default(int);
 			});
-            StarThresholdPoints = tmp.ToArray();
+            StarThresholdPoints = thresholds.ToArray();
             
             // Runs last so saved progress overwrites the defaults, after the static data is
             // already set.
@@ -439,34 +439,34 @@ namespace GhostBuster {
         }
 
         public static T[] ProcessArray<T>(JSONNode json, Func<int, JSONNode, T> del) {
-            var tmp = json.AsArray;
-            var count = tmp.Count;
-            T[] tmp2 = new T[count];
+            var array = json.AsArray;
+            var count = array.Count;
+            T[] result = new T[count];
             for (int i = 0; i < count; i++) {
-                tmp2[i] = del(i, tmp[i]);
+                result[i] = del(i, array[i]);
             }
-            return tmp2;
+            return result;
         }
 
         public static List<T> ProcessList<T>(JSONNode json, Func<int, JSONNode, T> del) {
-            var tmp = json.AsArray;
-            var count = tmp.Count;
-            List<T> tmp2 = new List<T>();
+            var array = json.AsArray;
+            var count = array.Count;
+            List<T> result = new List<T>();
             for (int i = 0; i < count; i++) {
-                tmp2.Add(del(i, tmp[i]));
+                result.Add(del(i, array[i]));
             }
-            return tmp2;
+            return result;
         }
         
         /// <summary>
         /// Duplicate keys throw in Dictionary.Add; the entries follow the node's key order.
         /// </summary>
         public static Dictionary<string, T> ProcessDictionary<T>(JSONNode json, Func<string, JSONNode, T> del) {
-            Dictionary<string, T> tmp2 = new Dictionary<string, T>();
+            Dictionary<string, T> result = new Dictionary<string, T>();
             foreach (var key in json.Keys) {
-               tmp2.Add(key, del(key, json[key]));
+               result.Add(key, del(key, json[key]));
             }
-            return tmp2;
+            return result;
         }
         
         /// <summary>
@@ -474,14 +474,14 @@ namespace GhostBuster {
         /// real directory.
         /// </summary>
         private static Dictionary<string, T> ProcessDirectory<T>(string path, Func<string, JSONNode, T> del) {
-            var tmp = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, path)).GetFiles("*.json");
-            Dictionary<string, T> tmp2 = new Dictionary<string, T>();
-            foreach (var o in tmp) {
+            var files = new DirectoryInfo(Path.Combine(Application.streamingAssetsPath, path)).GetFiles("*.json");
+            Dictionary<string, T> result = new Dictionary<string, T>();
+            foreach (var o in files) {
                 var name = Path.GetFileNameWithoutExtension(o.Name);
-                tmp2.Add(name, del(name, JSON.Parse(File.ReadAllText(o.FullName))));
+                result.Add(name, del(name, JSON.Parse(File.ReadAllText(o.FullName))));
 
             }
-            return tmp2;
+            return result;
         }
         
         /// <summary>
@@ -490,29 +490,29 @@ namespace GhostBuster {
         /// </summary>
         public static int GetTotalScore() {
 
-            var tmp = 0;
+            var total = 0;
             
             for (var i = 0; i < Missions.Length; i ++) {
                 for (var j = 0; j < Missions[i].Levels.Length; j ++) {                    
-                    tmp += Missions[i].Levels[j].FinalScore;
+                    total += Missions[i].Levels[j].FinalScore;
                 }                    
             }
         
-            return tmp;
+            return total;
             
         }
         
         public static int GetTotalStars() {
             
-            var tmp = 0;
+            var total = 0;
             
             for (var i = 0; i < Missions.Length; i ++) {
                 for (var j = 0; j < Missions[i].Levels.Length; j ++) {                    
-                    tmp += Missions[i].Levels[j].Stars;
+                    total += Missions[i].Levels[j].Stars;
                 }                    
             }
         
-            return tmp;
+            return total;
             
         }
 

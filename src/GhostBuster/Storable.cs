@@ -53,19 +53,19 @@ namespace GhostBuster {
         }
         
         protected JSONArray ToJSONArray(string[] items) {
-            var tmp = new JSONArray();
+            var array = new JSONArray();
             foreach (var item in items) {
-                tmp.Add(item);
+                array.Add(item);
             }
-            return tmp;
+            return array;
         }
         
         protected JSONArray ToJSONArray(List<string> items) {
-            var tmp = new JSONArray();
+            var array = new JSONArray();
             foreach (var item in items) {
-                tmp.Add(item);
+                array.Add(item);
             }
-            return tmp;
+            return array;
         }
         
         private IEnumerator SaveStateCoroutine() {
