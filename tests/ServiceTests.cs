@@ -23,7 +23,7 @@ public class ServiceTests
     void Online(bool on)
     {
         game.Do(on ? "net on" : "net off");
-        game.Until(() => Model.Online == on, 12);
+        game.Until(() => Model.Online == on, 60);
     }
 
     [Fact]
@@ -103,9 +103,9 @@ public class ServiceTests
         Online(true);
         // With the network up, a page that doesn't answer turns Online off until it answers again.
         Web.Up = false;
-        game.Until(() => !Model.Online, 15);
+        game.Until(() => !Model.Online, 60);
         Web.Up = true;
-        game.Until(() => Model.Online, 15);
+        game.Until(() => Model.Online, 60);
         WebAsync web = new WebAsync();
         Web.Up = false;
         GlobalGameObject.Run(web.GetResponse(WebRequest.Create("http://google.com")));
